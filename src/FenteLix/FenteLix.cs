@@ -61,7 +61,7 @@ namespace FenteLix
                 {
                     HLSpace.HLLanguage.languageName = "English";
                 }
-                string lanPath = pluginPath + "\\" + HLLanguage.languageName + ".lan";
+                string lanPath = Path.Combine(pluginPath, HLLanguage.languageName + ".lan");
                 Console.WriteLine("lang path=" + lanPath);
                 HLSpace.HLLanguage.Parse(lanPath);
             }
@@ -218,7 +218,7 @@ namespace FenteLix
                     //C1让插件使用快捷键文件
                     if (!File.Exists(shortCutPath))
                     {
-                        shortCutPath = HLConfig.GetCustomCommandPath() + "\\CaptureOne Default.xml";
+                        shortCutPath = Path.Combine(HLConfig.GetCustomCommandPath(), "CaptureOne Default.xml");
                     }
                     if (File.Exists(shortCutPath))
                     {

@@ -145,7 +145,7 @@ namespace WindowsFormsApp1
             
                     // 定义保存路径
                     string sessionBasePath = HLXmlParser.GetSessionPath();
-                    string captureFolderPath = sessionBasePath + "\\Capture";
+                    string captureFolderPath = Path.Combine(sessionBasePath, "Capture");
                     string savePath = Path.Combine(captureFolderPath, fileName);
                     string captureFolderFullPath = Path.GetFullPath(captureFolderPath).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
                     if (string.IsNullOrEmpty(fileName) ||

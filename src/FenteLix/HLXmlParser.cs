@@ -1,0 +1,50 @@
+using System.IO;
+using System.Xml;
+
+namespace HLSpace
+{
+    class HLXmlParser
+    {
+        private const string ShortcutSetting = "//setting[@name='KeyboardShortcutsFile']/value";
+
+        /// <summary>
+        /// C1当前选择的快捷键文件完整路径，没有返回""
+        /// </summary>
+        public static string GetShortcutPath()
+        {
+            string fileName = GetUserConfigValue(ShortcutSetting);
+            return fileName == "" ? "" : Path.Combine(HLConfig.GetCustomCommandPath(), fileName);
+        }
+
+        /// <summary>
+        /// 让C1勾选EvraTro快捷键文件
+        /// </summary>
+        public static void InitSelectLastShortCut()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(HLConfig.GetUserCofigPath());
+            doc.SelectSingleNode(ShortcutSetting).InnerText = Path.GetFileName(HLConfig.GetEvraTroShortCutPath());
+            doc.Save(HLConfig.GetUserCofigPath());
+        }
+
+        /// <summary>
+        /// C1当前session目录
+        /// </summary>
+        public static string GetSessionPath()
+        {
+            return GetUserConfigValue("//setting[@name='CurrentSessionFolder']/value");
+        }
+
+        private static string GetUserConfigValue(string xpath)
+        {
+            string xmlPath = HLConfig.GetUserCofigPath();
+            if (!File.Exists(xmlPath))
+            {
+                return "";
+            }
+            XmlDocument doc = new XmlDocument();
+            doc.Load(xmlPath);
+            return doc.SelectSingleNode(xpath)?.InnerText ?? "";
+        }
+    }
+}
