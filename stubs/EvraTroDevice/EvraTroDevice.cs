@@ -145,6 +145,7 @@ namespace EvraTroDevice
         private void Answer(HttpListenerContext context)
         {
             string path = context.Request.Url.AbsolutePath;
+            string file = Path.Combine(folder, Path.GetFileName(path));
             Console.WriteLine(context.Request.HttpMethod + " " + path);
             byte[] body = new byte[0];
             if (context.Request.HttpMethod == "POST" && path == "/app/camera/media/list")
@@ -156,9 +157,9 @@ namespace EvraTroDevice
                 lock (listed) { listed.UnionWith(photos.Select(f => f.Name)); }
                 context.Response.ContentType = "application/json";
             }
-            else if (File.Exists(Path.Combine(folder, Path.GetFileName(path))))
+            else if (File.Exists(file))
             {
-                body = File.ReadAllBytes(Path.Combine(folder, Path.GetFileName(path)));
+                body = File.ReadAllBytes(file);
             }
             else
             {
