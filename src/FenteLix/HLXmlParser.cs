@@ -22,8 +22,25 @@ namespace HLSpace
         public static void InitSelectLastShortCut()
         {
             XmlDocument doc = new XmlDocument();
-            doc.Load(HLConfig.GetUserCofigPath());
-            doc.SelectSingleNode(ShortcutSetting).InnerText = Path.GetFileName(HLConfig.GetEvraTroShortCutPath());
+            if (File.Exists(HLConfig.GetUserCofigPath()))
+            {
+                doc.Load(HLConfig.GetUserCofigPath());
+            }
+            else
+            {
+                doc.LoadXml("<configuration><userSettings><CaptureOne.Properties.Settings /></userSettings></configuration>");
+            }
+            XmlNode value = doc.SelectSingleNode(ShortcutSetting);
+            if (value == null)
+            {
+                // C1没保存过这个设置时补上
+                XmlElement setting = doc.CreateElement("setting");
+                setting.SetAttribute("name", "KeyboardShortcutsFile");
+                setting.SetAttribute("serializeAs", "String");
+                value = setting.AppendChild(doc.CreateElement("value"));
+                doc.SelectSingleNode("//userSettings/*").AppendChild(setting);
+            }
+            value.InnerText = Path.GetFileName(HLConfig.GetEvraTroShortCutPath());
             doc.Save(HLConfig.GetUserCofigPath());
         }
 

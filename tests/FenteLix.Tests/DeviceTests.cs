@@ -33,6 +33,18 @@ namespace FenteLix.Tests
             Click("btnInit");
             Assert.Equal(File.ReadAllBytes(Path.Combine(HLConfig.GetCustomCommandPath(), "CaptureOne Default.xml")), File.ReadAllBytes(HLConfig.GetEvraTroShortCutPath()));
         }
+
+        [Fact]
+        public void InitSelectsShortcutFileWhenUserConfigLacksIt()
+        {
+            File.Delete(HLConfig.GetUserCofigPath());
+            Assert.Contains("Plug-in initialized", Click("btnInit"));
+            Assert.Equal(HLConfig.GetEvraTroShortCutPath(), HLXmlParser.GetShortcutPath());
+            File.WriteAllText(HLConfig.GetUserCofigPath(), "<configuration><userSettings><Settings /></userSettings></configuration>");
+            File.Delete(HLConfig.GetEvraTroShortCutPath());
+            Assert.Contains("Plug-in initialized", Click("btnInit"));
+            Assert.Equal(HLConfig.GetEvraTroShortCutPath(), HLXmlParser.GetShortcutPath());
+        }
     }
 
     public class DeviceTests : PluginTest
