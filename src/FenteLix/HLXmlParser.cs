@@ -21,10 +21,11 @@ namespace HLSpace
         /// </summary>
         public static void InitSelectLastShortCut()
         {
+            string xmlPath = HLConfig.GetUserCofigPath();
             XmlDocument doc = new XmlDocument();
-            if (File.Exists(HLConfig.GetUserCofigPath()))
+            if (File.Exists(xmlPath))
             {
-                doc.Load(HLConfig.GetUserCofigPath());
+                doc.Load(xmlPath);
             }
             else
             {
@@ -41,7 +42,7 @@ namespace HLSpace
                 doc.SelectSingleNode("//userSettings/*").AppendChild(setting);
             }
             value.InnerText = Path.GetFileName(HLConfig.GetEvraTroShortCutPath());
-            doc.Save(HLConfig.GetUserCofigPath());
+            doc.Save(xmlPath);
         }
 
         /// <summary>
