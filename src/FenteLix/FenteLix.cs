@@ -42,7 +42,7 @@ namespace FenteLix
                 string pluginPath = HLConfig.GetCaptureOnePluginPath();
                 Console.WriteLine("plugin path=" + pluginPath);
                 // 加载语言资源
-                string xmlPath = HLConfig.GetUserCofigPath();
+                string xmlPath = HLConfig.GetUserConfigPath();
                 string uiCulture = "";
                 if (File.Exists(xmlPath))
                 {

@@ -22,7 +22,7 @@ namespace HLSpace
         /// <summary>
         /// C1的user.config
         /// </summary>
-        public static string GetUserCofigPath()
+        public static string GetUserConfigPath()
         {
             return Path.Combine(GetAppLocalPath(), "CaptureOne", "user.config");
         }

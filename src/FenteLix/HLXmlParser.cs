@@ -21,7 +21,7 @@ namespace HLSpace
         /// </summary>
         public static void InitSelectLastShortCut()
         {
-            string xmlPath = HLConfig.GetUserCofigPath();
+            string xmlPath = HLConfig.GetUserConfigPath();
             XmlDocument doc = new XmlDocument();
             if (File.Exists(xmlPath))
             {
@@ -55,7 +55,7 @@ namespace HLSpace
 
         private static string GetUserConfigValue(string xpath)
         {
-            string xmlPath = HLConfig.GetUserCofigPath();
+            string xmlPath = HLConfig.GetUserConfigPath();
             if (!File.Exists(xmlPath))
             {
                 return "";

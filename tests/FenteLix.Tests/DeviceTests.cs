@@ -37,10 +37,10 @@ namespace FenteLix.Tests
         [Fact]
         public void InitSelectsShortcutFileWhenUserConfigLacksIt()
         {
-            File.Delete(HLConfig.GetUserCofigPath());
+            File.Delete(HLConfig.GetUserConfigPath());
             Assert.Contains("Plug-in initialized", Click("btnInit"));
             Assert.Equal(HLConfig.GetEvraTroShortCutPath(), HLXmlParser.GetShortcutPath());
-            File.WriteAllText(HLConfig.GetUserCofigPath(), "<configuration><userSettings><Settings /></userSettings></configuration>");
+            File.WriteAllText(HLConfig.GetUserConfigPath(), "<configuration><userSettings><Settings /></userSettings></configuration>");
             File.Delete(HLConfig.GetEvraTroShortCutPath());
             Assert.Contains("Plug-in initialized", Click("btnInit"));
             Assert.Equal(HLConfig.GetEvraTroShortCutPath(), HLXmlParser.GetShortcutPath());

@@ -24,7 +24,7 @@ namespace FenteLix.Tests
             Directory.CreateDirectory(HLConfig.GetCustomCommandPath());
             string stubs = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CaptureOne");
             File.Copy(Path.Combine(stubs, "CaptureOne Default.xml"), Path.Combine(HLConfig.GetCustomCommandPath(), "CaptureOne Default.xml"));
-            File.WriteAllText(HLConfig.GetUserCofigPath(), File.ReadAllText(Path.Combine(stubs, "user.config")).Replace("/tmp/CaptureOneSession", Path.Combine(Root, "Session")));
+            File.WriteAllText(HLConfig.GetUserConfigPath(), File.ReadAllText(Path.Combine(stubs, "user.config")).Replace("/tmp/CaptureOneSession", Path.Combine(Root, "Session")));
             HLConfig.SetSetting("broadcast_ip", "127.0.0.1");
             HLLanguage.lanStr = null;
             FenteLix.restartAlready = true;
@@ -54,7 +54,7 @@ namespace FenteLix.Tests
 
         protected void SetUserConfig(string name, string value)
         {
-            string path = HLConfig.GetUserCofigPath();
+            string path = HLConfig.GetUserConfigPath();
             var doc = System.Xml.Linq.XDocument.Load(path);
             doc.Descendants("setting").First(s => (string)s.Attribute("name") == name).SetElementValue("value", value);
             doc.Save(path);
