@@ -117,10 +117,10 @@ namespace FenteLix
                 ButtonItem btnChangeWifi = new ButtonItem(id: "btnWifi", title: HLLanguage.tr("lang_change_wifi"));
                 ButtonItem btnConnectDevice = new ButtonItem(id: "btnConnect", title: HLLanguage.tr("lang_connect_device"));
                 ButtonItem btnDisconnect = new ButtonItem(id: "btnDisconnect", title: HLLanguage.tr("lang_disconnect"));
-                LabelItem labelWifiName2 = new LabelItem(id: "labWifiName", title: HLLanguage.tr("lang_use_description"));
+                LabelItem labelUseDescription = new LabelItem(id: "labWifiName", title: HLLanguage.tr("lang_use_description"));
                 labelItem.Value = HLLanguage.tr("lang_detail");
                 labelPluginVer.Value = "1.5.1";
-                labelWifiName2.Value = HLLanguage.tr("lang_use_description_val");
+                labelUseDescription.Value = HLLanguage.tr("lang_use_description_val");
                 labelWifiName.Value = HLConfig.GetSetting("wifi_name");
                 labelDeviceVer.Value = HLConfig.GetSetting("device_ver");
                 ret.Add(labelItem);
@@ -131,7 +131,7 @@ namespace FenteLix
                 ret.Add(btnChangeWifi);
                 ret.Add(btnConnectDevice);
                 ret.Add(btnDisconnect);
-                ret.Add(labelWifiName2);
+                ret.Add(labelUseDescription);
             }
 
             var group1 = new ElementsGroup(tag: "settings", title: "", ret.ToArray());
