@@ -187,7 +187,7 @@ namespace WindowsFormsApp1
             catch (Exception ex)
             {
                 Console.WriteLine($"下载失败: {ex.Message}");
-                HLMsgBox.ShowMsg(HLLanguage.tr("lang_notify_from_plugin"), HLLanguage.tr("lang_net_week"));
+                HLMsgBox.ShowMsg(HLLanguage.tr("lang_notify_from_plugin"), HLLanguage.tr("lang_net_weak"));
             }
             finally
             {
